@@ -8,11 +8,11 @@ using DG.Tweening;
 public class WatermelonPlant : Plant
 {
     /// <summary>
-    /// These diagonals have length about 0.71, not 1. Diagonal bullets spawn about 0.71 units out,
-    /// closer than the axis ones at 1 unit, and carry a shorter velDir.
+    /// 0.7071 is about 1/√2, so the diagonals have unit length like Vector2.up. Diagonal bullets
+    /// therefore spawn one unit out and fly as fast as the axis ones.
     /// </summary>
-    private Vector2 upRightDir = new Vector2(0.5f, 0.5f);
-    private Vector2 upLeftDir = new Vector2(-0.5f, 0.5f);
+    private Vector2 upRightDir = new Vector2(0.7071f, 0.7071f);
+    private Vector2 upLeftDir = new Vector2(-0.7071f, 0.7071f);
 
     public override IEnumerator Shoot(float timeToShoot)
     {
