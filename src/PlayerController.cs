@@ -39,7 +39,7 @@ public class PlayerController : MonoBehaviour
 
     private float currentDashForce = 1f;
     private float moveDashLimit = 1.2f;
-    private float invulnerabilityTimeAfertHit = 1f;
+    private float invulnerabilityTimeAfterHit = 1f;
     private float outline = 4f;
 
     SpriteRenderer lastNearestInteractable;
@@ -267,10 +267,10 @@ public class PlayerController : MonoBehaviour
     
     public void PlayInvulnerabilityEffect()
     {
-        // Toggles alpha every 0.1 s for invulnerabilityTimeAfertHit. At 1 s that is about ten
+        // Toggles alpha every 0.1 s for invulnerabilityTimeAfterHit. At 1 s that is about ten
         // toggles.
         InvokeRepeating("SwapPlayerArtAlpha", 0.1f, 0.1f);
-        Invoke("StopInvulnerabilityEffect", invulnerabilityTimeAfertHit);
+        Invoke("StopInvulnerabilityEffect", invulnerabilityTimeAfterHit);
     }
 
     public void StopInvulnerabilityEffect()
